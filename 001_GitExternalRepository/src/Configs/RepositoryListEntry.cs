@@ -1,0 +1,29 @@
+using GitExternalRepository.Repository;
+
+namespace GitExternalRepository.Configs
+{
+	public class RepositoryListEntry
+	{
+		/// <summary>
+		/// The target directory is the subsection of each exrepo section.
+		/// </summary>
+		[EntrySubSection]
+		[EntryMember("path")]
+		public string TargetDirectory { get; set; }
+
+		[EntryMember("url")]
+		public string Url { get; set; }
+
+		[EntryMember("revision")]
+		public string Revision { get; set; }
+
+		[EntryMember("type")]
+		public RepositoryType RepositoryType { get; set; }
+
+		/// <summary>
+		/// Optional, and absent means false.
+		/// </summary>
+		[EntryMember("use-exstorage", isRequired: false, defaultValue: false)]
+		public bool UseExstorage { get; set; }
+	}
+}
