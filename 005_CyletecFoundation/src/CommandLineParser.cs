@@ -1287,7 +1287,7 @@ namespace Cyletec.Foundation
                             if (!elementType.IsEnumDefined(value))
                             {
                                 throw new InvalidCommandLineArgsException(
-                                    this.Name, value, string.Format(CommandLineErrorMessages.UnsettableValue, value));
+                                    this.Name, value, string.Format(CommandLineErrorMessages.UnsettableValue, this.Name, value));
                             }
                         }
 

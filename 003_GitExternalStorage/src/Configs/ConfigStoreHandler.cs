@@ -1,4 +1,3 @@
-using GitExternalStorage.Utils;
 using System;
 
 namespace GitExternalStorage.Configs {

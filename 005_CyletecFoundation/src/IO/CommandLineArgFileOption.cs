@@ -19,7 +19,7 @@ namespace Cyletec.Foundation.IO
 
 
 		private CommandLineArgFileOptionAttribute Attribute {
-			get { return (CommandLineArgFileOptionAttribute)((CommandLineElement)this).Attribute; }
+			get { return (CommandLineArgFileOptionAttribute)base.Attribute; }
 		}
 
 

@@ -270,7 +270,6 @@ namespace Cyletec.Foundation.IO
                         catch (InvalidCommandLineArgsException ex)
                         {
                             context.Fail(ex.ErrorInfo);
-                            ++i;
                             continue;
                         }
                         finally
