@@ -201,9 +201,10 @@ namespace Cyletec.Foundation.IO
         /// </summary>
         public void PopState()
         {
-            // Only the counter is restored, not the values already stored in each
-            // CommandLineValue, so a pop after AddValue leaves that value in place.
+            // The counter is restored and the values stored since the matching PushState are
+            // removed, so the next job starts from what was set before it.
             this.valuesCount = this.states.Peek();
+            this.values.Values.Skip(this.valuesCount).ForEach(value => value.ClearValue());
             this.states.Pop();
 
             if (this.variadic != null)

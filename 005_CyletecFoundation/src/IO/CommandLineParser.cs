@@ -190,7 +190,7 @@ namespace Cyletec.Foundation.IO
                                 jobListPath = jobListOption.Values[jobListOption.Values.Count - 1];
                             }
 
-                            i += parsedLength;
+                            i += parsedLength - 1;
                             continue;
                         }
 
@@ -226,7 +226,7 @@ namespace Cyletec.Foundation.IO
                     try
                     {
                         var parsedLength = ParsePositionalArgs(context);
-                        i += parsedLength;
+                        i += parsedLength - 1;
                     }
                     catch (InvalidCommandLineArgsException ex)
                     {
@@ -682,7 +682,7 @@ namespace Cyletec.Foundation.IO
                             ParseOptionalAndPositionalArgs(argFileArgs, context);
                         }
 
-                        i += parsedLength;
+                        i += parsedLength - 1;
                         continue;
                     }
                 }
@@ -692,7 +692,7 @@ namespace Cyletec.Foundation.IO
                 try
                 {
                     var parsedLength = ParsePositionalArgs(context);
-                    i += parsedLength;
+                    i += parsedLength - 1;
                 }
                 catch (InvalidCommandLineArgsException ex)
                 {

@@ -145,6 +145,14 @@ namespace Cyletec.Foundation.IO
         }
 
         /// <summary>
+        /// Remove the added value, so that it can be added again.
+        /// </summary>
+        public void ClearValue()
+        {
+            this.values.Clear();
+        }
+
+        /// <summary>
         /// Set the last value of values to a parameter instance, or specify the default value if it is not specified.
         /// </summary>
         /// <param name="target">A command line parameter instance to be set values.</param>

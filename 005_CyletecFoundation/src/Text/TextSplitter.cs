@@ -185,6 +185,16 @@ namespace Cyletec.Foundation.Text
                 return;
             }
 
+            // When the escape char is the quote char, the escape was the closing quote: the quoted
+            // part ends, and this char is handled as outside quotes.
+            if (context.QuoteChar == settings.EscapeChar)
+            {
+                context.IsEscaping = false;
+                context.EndQuote();
+                AddCharInToken(context);
+                return;
+            }
+
             // An escape char followed by any other char counts as standalone; it is dropped unless
             // this setting is off.
             if (!settings.RemoveStandaloneEscapeChar)
