@@ -14,6 +14,35 @@ namespace GitExternalRepository.Exstorage
     }
   }
 
+  public class ExstorageSettingsListEntry
+  {
+    [EntryMember("transport", true, null)]
+    public string Transport { get; set; }
+
+    [EntryMember("localpath", true, null)]
+    public string LocalPath { get; set; }
+
+    public override bool Equals(object obj)
+    {
+      return this.Equals(obj as ExstorageSettingsListEntry);
+    }
+
+    public bool Equals(ExstorageSettingsListEntry obj)
+    {
+      if (obj == null)
+      {
+        return false;
+      }
+      return Transport == obj.Transport
+          && LocalPath == obj.LocalPath;
+    }
+
+    public override int GetHashCode()
+    {
+      return HashCode.Combine(Transport, LocalPath);
+    }
+  }
+
   public class ExstorageSettingsCdnListEntry
   {
     [EntryMember("transport", true, null)]

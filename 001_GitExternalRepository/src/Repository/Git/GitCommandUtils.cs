@@ -14,10 +14,10 @@ namespace GitExternalRepository.Repository.Git
 				System.Environment.SetEnvironmentVariable("GIT_TRACE", "true");
 				System.Environment.SetEnvironmentVariable("GIT_TRACE_SETUP", "true");
 			}
-			// An empty value removes the variable. This stops an inherited GIT_WORK_TREE from
+			// A null value removes the variable. This stops an inherited GIT_WORK_TREE from
 			// pointing git at the outer work tree, and the removal lasts for the rest of the
 			// process.
-			System.Environment.SetEnvironmentVariable("GIT_WORK_TREE", "");
+			System.Environment.SetEnvironmentVariable("GIT_WORK_TREE", null);
 			try
 			{
 				// Output is trimmed, so the trailing newline from commands like rev-parse is gone
@@ -46,7 +46,7 @@ namespace GitExternalRepository.Repository.Git
 				System.Environment.SetEnvironmentVariable("GIT_TRACE", "true");
 				System.Environment.SetEnvironmentVariable("GIT_TRACE_SETUP", "true");
 			}
-			System.Environment.SetEnvironmentVariable("GIT_WORK_TREE", "");
+			System.Environment.SetEnvironmentVariable("GIT_WORK_TREE", null);
 
 			try
 			{
