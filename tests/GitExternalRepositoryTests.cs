@@ -177,12 +177,12 @@ namespace Tests
             var list = new RepositoryListGitConfig(Path.Combine(runner.Root, ".gitexrepo"));
             Assert.False(list.Exists());
             list.Create();
-            list.Add(new RepositoryListEntry { TargetDirectory = "libs/s", Url = "file:///svn", Revision = "/trunk:3", RepositoryType = RepositoryType.Svn, UseExstorage = true });
+            list.Add(new RepositoryListEntry { TargetDirectory = "libs/s.v2", Url = "file:///svn.d", Revision = "/trunk:3", RepositoryType = RepositoryType.Svn, UseExstorage = true });
             File.AppendAllText(list.FilePath, "[exrepo \"libs/g\"]\n\tpath = libs/g\n\turl = u\n\trevision = r\n\ttype = Git\n[other]\n\tkey = v\n");
 
             var entries = list.Read().ToArray();
             Assert.Equal(2, entries.Length);
-            Assert.Equal(("libs/s", "file:///svn", "/trunk:3", RepositoryType.Svn, true), (entries[0].TargetDirectory, entries[0].Url, entries[0].Revision, entries[0].RepositoryType, entries[0].UseExstorage));
+            Assert.Equal(("libs/s.v2", "file:///svn.d", "/trunk:3", RepositoryType.Svn, true), (entries[0].TargetDirectory, entries[0].Url, entries[0].Revision, entries[0].RepositoryType, entries[0].UseExstorage));
             Assert.Equal(("libs/g", RepositoryType.Git, false), (entries[1].TargetDirectory, entries[1].RepositoryType, entries[1].UseExstorage));
 
             File.AppendAllText(list.FilePath, "[exrepo \"libs/x\"]\n\tpath = libs/x\n");

@@ -58,8 +58,8 @@ namespace GitExternalRepository.Repository.Git
 
 			// --get-regex separates key and value with a space, while --list uses "=", hence the
 			// two pattern pairs.
-			var regexWithSubsection = new Regex(@"^(.+)\.(.+)\.(.+) (.*)$");
-			var regexWithoutSubsection = new Regex(@"^(.+)\.(.+) (.*)$");
+			var regexWithSubsection = new Regex(@"^([^.]+)\.([^ ]+)\.([^. ]+) (.*)$");
+			var regexWithoutSubsection = new Regex(@"^([^.]+)\.([^. ]+) (.*)$");
 
 			return ParseListupString(value, regexWithSubsection, regexWithoutSubsection);
 		}
@@ -75,8 +75,8 @@ namespace GitExternalRepository.Repository.Git
 
 			// Example: "exrepo.lib.path=lib" gives Section exrepo, SubSection lib, Entry path,
 			// Value lib. "core.bare=false" falls to the second pattern with no subsection.
-			var regexWithSubsection = new Regex(@"^(.+)\.(.+)\.(.+)=(.*)$");
-			var regexWithoutSubsection = new Regex(@"^(.+)\.(.+)=(.*)$");
+			var regexWithSubsection = new Regex(@"^([^.]+)\.([^=]+)\.([^.=]+)=(.*)$");
+			var regexWithoutSubsection = new Regex(@"^([^.]+)\.([^.=]+)=(.*)$");
 
 			return ParseListupString(value, regexWithSubsection, regexWithoutSubsection);
 		}
