@@ -178,7 +178,7 @@ namespace Tests
             Assert.False(list.Exists());
             list.Create();
             list.Add(new RepositoryListEntry { TargetDirectory = "libs/s.v2", Url = "file:///svn.d", Revision = "/trunk:3", RepositoryType = RepositoryType.Svn, UseExstorage = true });
-            File.AppendAllText(list.FilePath, "[exrepo \"libs/g\"]\n\tpath = libs/g\n\turl = u\n\trevision = r\n\ttype = Git\n[other]\n\tkey = v\n");
+            File.AppendAllText(list.FilePath, "[exrepo \"libs/g\"]\n\turl = u\n\trevision = r\n\ttype = Git\n[other]\n\tkey = v\n");
 
             var entries = list.Read().ToArray();
             Assert.Equal(2, entries.Length);

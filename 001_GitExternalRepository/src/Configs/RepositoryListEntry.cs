@@ -5,10 +5,11 @@ namespace GitExternalRepository.Configs
 	public class RepositoryListEntry
 	{
 		/// <summary>
-		/// The target directory is the subsection of each exrepo section.
+		/// The target directory is the subsection of each exrepo section; the path key is written
+		/// beside it, and a section without one is read from its subsection alone.
 		/// </summary>
 		[EntrySubSection]
-		[EntryMember("path")]
+		[EntryMember("path", isRequired: false)]
 		public string TargetDirectory { get; set; }
 
 		[EntryMember("url")]

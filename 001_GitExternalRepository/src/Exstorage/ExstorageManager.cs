@@ -41,8 +41,8 @@ namespace GitExternalRepository.Exstorage
         if (aliasEntry != null && aliasEntry.ExstorageAlias != null)
         {
           // An alias starting with '!' holds a path relative to the parent root. Group 1 is
-          // everything after the first '!', so it must be rebased before the child can use it.
-          var aliasMatch = Regex.Match(aliasEntry.ExstorageAlias, @"!(.*)");
+          // everything after that leading '!', so it must be rebased before the child can use it.
+          var aliasMatch = Regex.Match(aliasEntry.ExstorageAlias, @"^!(.*)");
           if (aliasMatch.Success)
           {
             string relativePath = aliasMatch.Groups[1].Value;
