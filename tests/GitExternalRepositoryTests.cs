@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using GitExternalRepository;
 using GitExternalRepository.Configs;
 using GitExternalRepository.Repository;
@@ -153,7 +154,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ManagerInitRunsInitOnceForEachListedPath()
+        public async Task ManagerInitRunsInitOnceForEachListedPath()
         {
             CreateCloneWithTwoEntries();
             runner.Git("clone", "config exrepo-m.attributes x,y,z");
@@ -169,6 +170,11 @@ namespace Tests
             Assert.Single(Lines(output), "Initialize libs/b");
             Assert.Equal(runner.Url("a.git"), runner.Git("clone", "config exrepo.libs/a.url"));
             Assert.Equal(runner.Url("b.git"), runner.Git("clone", "config exrepo.libs/b.url"));
+
+            // A child that fills the standard error pipe still runs to its end.
+            var run = Task.Run(() => GitExternalRepositoryManager.Utilities.ProcessUtility.Run("sh", "-c \"head -c 100000 /dev/zero >&2; echo done\"", runner.Root));
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(TimeSpan.FromSeconds(30))));
+            Assert.Equal("done\n", await run);
         }
 
         [Fact]

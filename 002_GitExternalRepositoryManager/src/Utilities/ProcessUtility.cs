@@ -27,15 +27,14 @@ namespace GitExternalRepositoryManager.Utilities
                 try
                 {
                     p.Start();
-                    // Standard output is read to the end before waiting, so a full pipe buffer
-                    // cannot block the child while this process waits for it to exit.
+                    // Both streams are read while the process runs, so neither pipe can fill up
+                    // and block the child while this process waits for it to exit.
+                    var error = p.StandardError.ReadToEndAsync();
                     var stream = p.StandardOutput.ReadToEnd();
                     p.WaitForExit();
                     if (p.ExitCode != 0)
                     {
-                        // Standard error is read only after exit; a child writing more than the
-                        // pipe buffer to stderr can block before exiting.
-                        string errorMessages = p.StandardError.ReadToEnd();
+                        string errorMessages = error.Result;
                         throw new ProcessUtilityExitCodeNonZeroException(String.Format("Failed to execute process: ExitCode = {0}. ErrorMessages = {1}", p.ExitCode, errorMessages))
                         {
                             Data = { { "Detail", String.Format("ExitCode = {0}. ErrorMessages = {1}", p.ExitCode, errorMessages) } }
