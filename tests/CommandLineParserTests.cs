@@ -35,6 +35,7 @@ namespace Tests
             public RunParameters Run { get; set; }
         }
 
+        [CommandLineParameter(ApplicationName = "jobs", Version = "9.9")]
         public class GlobalParameters
         {
             [CommandLineOption('q', "quiet", Description = "Print less.")]
@@ -48,6 +49,9 @@ namespace Tests
 
             [CommandLineValue(0, ValueName = "input", Description = "The input.")]
             public string Input { get; set; }
+
+            [CommandLineOption("sizes", Description = "The sizes.")]
+            public int[] Sizes { get; set; }
         }
 
         private string help = string.Empty;
@@ -133,6 +137,10 @@ namespace Tests
         {
             Assert.False(CreateParser().ParseArgs(new[] { "--version" }, out RootParameters _));
             Assert.Equal("tool: version 1.2.3" + Environment.NewLine, help);
+
+            help = string.Empty;
+            Assert.False(new CommandLineParser(new CommandLineParserSettings { HelpWriter = text => help += text }).ParseArgs(new[] { "--version" }, out GlobalParameters _));
+            Assert.Equal("jobs: version 9.9" + Environment.NewLine, help);
         }
 
         [Fact]
@@ -151,6 +159,10 @@ namespace Tests
             errors.Clear();
             Assert.False(CreateParser().ParseArgs(new[] { "run", "--level=high", "f" }, out result, info => errors.Add(info.ErrorMessage)));
             Assert.Equal(new[] { "The value 'high' cannot be set to 'level'." }, errors);
+
+            errors.Clear();
+            Assert.False(CreateParser().ParseArgs(new[] { "--sizes=1", "--sizes=x", "f" }, out JobParameters _, info => errors.Add(info.ErrorMessage)));
+            Assert.Equal(new[] { "The value 'x' cannot be set to 'sizes'." }, errors);
 
             Assert.Throws<ArgumentException>(() => CreateParser().ParseArgs(new string[0], out result));
         }

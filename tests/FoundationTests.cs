@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cyletec.Foundation;
@@ -25,6 +26,18 @@ namespace Tests
             public string[] Files { get; set; }
         }
 
+        public class OldFileParameters
+        {
+            [CommandLineArgFileOption('@', Description = "Read arguments from a file.")]
+            public string ArgFile { get; set; }
+
+            [CommandLineOption("sizes", Description = "The sizes.")]
+            public int[] Sizes { get; set; }
+
+            [CommandLineValues(ValueName = "files", IsRequired = true, Description = "The files.")]
+            public string[] Files { get; set; }
+        }
+
         [Fact]
         public void OlderParserSetsOptionsAndValues()
         {
@@ -43,6 +56,27 @@ namespace Tests
             Assert.Contains("Arguments:", help);
             Assert.Contains("-c, --count <arg>", help);
             Assert.Contains("Do it anyway.", help);
+
+            var first = Path.GetTempFileName();
+            var second = Path.GetTempFileName();
+            File.WriteAllLines(first, new[] { "a --sizes=1" });
+            File.WriteAllLines(second, new[] { "b" });
+            try
+            {
+                var files = new OldFileParameters();
+                Assert.True(new CommandLineParser<OldFileParameters>().ParseArgs(new[] { "-@", first, "-@", second, "--sizes=2" }, files));
+                Assert.Equal(new[] { "a", "b" }, files.Files);
+                Assert.Equal(new[] { 1, 2 }, files.Sizes);
+            }
+            finally
+            {
+                File.Delete(first);
+                File.Delete(second);
+            }
+
+            var errors = new List<string>();
+            Assert.False(new CommandLineParser<OldFileParameters>().ParseArgs(new[] { "--sizes=x" }, new OldFileParameters(), info => errors.Add(info.ErrorMessage)));
+            Assert.Equal(new[] { "The value 'x' cannot be set to 'sizes'.", "The value 'files' is required." }, errors);
         }
 
         private static string[][] ReadCsv(string text)
@@ -56,6 +90,7 @@ namespace Tests
             Assert.Equal(new[] { new[] { "1", "xy", "3" } }, ReadCsv("1,\"xy\",3"));
             Assert.Equal(new[] { new[] { "a", "b", "c,d" }, new[] { "x\"y", "" } }, ReadCsv("a,b,\"c,d\"\n\"x\"\"y\","));
             Assert.Equal(new[] { new[] { "multi" + Environment.NewLine + "line", "z" } }, ReadCsv("\"multi\nline\",z"));
+            Assert.Equal(new[] { new[] { "a" }, new[] { "b" + Environment.NewLine + Environment.NewLine + "c" } }, ReadCsv("a\n\n\"b\n\nc\"\n"));
             Assert.Throws<InvalidDataException>(() => ReadCsv("1,\"open\n"));
         }
 

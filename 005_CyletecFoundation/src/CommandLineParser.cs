@@ -219,9 +219,9 @@ namespace Cyletec.Foundation
             // The continuation indent is a run of spaces as long as the byte width of the "usage:
             // " label, so wrapped elements line up under the application name.
             var indentText = string.Format("{0," + indentLength + "}", " ");
-            // Room left on each line after the indent. For example, an indent of 7 leaves 73
-            // columns.
-            var lineLength = (HelpLineLength - indentText.Length);
+            // The running column below includes the indent, so it is held against the whole
+            // line.
+            var lineLength = HelpLineLength;
 
             // The running column now covers the label plus the application name. Each element is
             // then measured in characters, not bytes.
@@ -661,7 +661,9 @@ namespace Cyletec.Foundation
                         if (argFileOption != null)
                         {
                             // 引数セットファイルの内容を展開して解析
-                            foreach (var filePath in argFileOption.Values)
+                            // Only the path given with this option is expanded; earlier paths
+                            // were expanded where they stood.
+                            foreach (var filePath in argFileOption.Values.TakeLast(1).ToArray())
                             {
                                 this.ParseArgs(this.ReadArgsFromArgFile(filePath, context), context);
                             }
@@ -1296,7 +1298,18 @@ namespace Cyletec.Foundation
                     }
                     else
                     {
-                        array = values.Select(x => Convert.ChangeType(x, elementType)).ToArray();
+                        array = values.Select(x =>
+                        {
+                            try
+                            {
+                                return Convert.ChangeType(x, elementType);
+                            }
+                            catch (Exception ex)
+                            {
+                                throw new InvalidCommandLineArgsException(
+                                    this.Name, x, string.Format(CommandLineErrorMessages.UnsettableValue, this.Name, x, ex));
+                            }
+                        }).ToArray();
                     }
 
                     // The converted values sit in an object array, so they are copied into an
@@ -1823,9 +1836,14 @@ namespace Cyletec.Foundation
             {
                 Ensure.Argument.NotNull(target);
 
-                // With no positional values this does nothing, because the base method returns
-                // early. Positional values are never checked as required here, whatever IsRequired
-                // says.
+                // With no positional values the base method returns early, so required values
+                // are checked here.
+                if (this.values.Count == 0 && this.Attribute.IsRequired)
+                {
+                    throw new InvalidCommandLineArgsException(
+                        this.Name, string.Format(CommandLineErrorMessages.ValuesRequired, this.GetValueName()));
+                }
+
                 this.SetValuesToProperty(target, this.values);
             }
             #endregion

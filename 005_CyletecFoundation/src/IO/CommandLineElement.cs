@@ -206,7 +206,17 @@ namespace Cyletec.Foundation.IO
                 }
                 else
                 {
-                    convertedValueList = values.Select(x => CommandLineUtility.ChangeType(x, elementType)).ToArray();
+                    convertedValueList = values.Select(x =>
+                    {
+                        try
+                        {
+                            return CommandLineUtility.ChangeType(x, elementType);
+                        }
+                        catch (Exception ex)
+                        {
+                            throw new InvalidCommandLineArgsException(this.Name, x, string.Format(CommandLineErrorMessages.UnsettableValue, this.Name, x, ex));
+                        }
+                    }).ToArray();
                 }
 
                 // The object[] is copied into a typed array because SetValue on a T[] property

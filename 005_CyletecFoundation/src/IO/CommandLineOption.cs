@@ -208,7 +208,7 @@ namespace Cyletec.Foundation.IO
 			}
 			catch( Exception e )
 			{
-				throw new InvalidCommandLineArgsException( Name, string.Format( Resources.CommandLineErrorMessages.ConvertFailed, e.Message ) );
+				throw new InvalidCommandLineArgsException( Name, string.Format( Resources.CommandLineErrorMessages.ConvertFailed, ( e.InnerException ?? e ).Message ) );
 			}
 
 			return result;

@@ -61,14 +61,15 @@ namespace Cyletec.Foundation.IO
             var assembly = System.Reflection.Assembly.GetEntryAssembly();
             if (assembly != null)
             {
-                // Set the values from the entry assembly.
-                this.ApplicationName = assembly.ManifestModule.Name;
+                // Set the values from the entry assembly. The fields are set directly, so these
+                // defaults are not marked as assigned and a parameter attribute can replace them.
+                this.appName = assembly.ManifestModule.Name;
                 var assemblyDesc = assembly.GetCustomAttribute<AssemblyDescriptionAttribute>();
-                this.ApplicationDescription = assemblyDesc != null ? assemblyDesc.Description : string.Empty;
+                this.appDescription = assemblyDesc != null ? assemblyDesc.Description : string.Empty;
 
                 // The version set an assembly file version may not be preferable,
                 // so it will be set by the version that the product version is set because it is usable from now on.
-                this.Version = FileVersionInfo.GetVersionInfo(assembly.Location).ProductVersion;
+                this.version = FileVersionInfo.GetVersionInfo(assembly.Location).ProductVersion;
             }
         }
 
@@ -152,9 +153,8 @@ namespace Cyletec.Foundation.IO
             var attribute = paramType.GetCustomAttribute<CommandLineParameterAttribute>();
             if (attribute != null)
             {
-                // Attribute values only fill fields that were never assigned; because the
-                // constructor assigns all three whenever an entry assembly exists, they only take
-                // effect when it is null.
+                // Attribute values replace the entry assembly's defaults, but not values that the
+                // caller assigned.
                 if (attribute.ApplicationName != null && !this.isAppNameAssigned)
                 {
                     this.appName = attribute.ApplicationName;

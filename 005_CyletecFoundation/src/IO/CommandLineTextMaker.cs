@@ -198,7 +198,7 @@ namespace Cyletec.Foundation.IO {
 			// option widths in chars.
 			int currentLength = Encoding.Default.GetByteCount(UsageLabel);
 			string indentText = string.Format("{0," + currentLength + "}", HelpSpacing);
-			int maxLength = HelpLineLength - indentText.Length;
+			int maxLength = HelpLineLength;
 			currentLength += Encoding.Default.GetByteCount(appName);
 			foreach (CommandLineElement element in CommandLineUtility.EnumerateOptionsAndValues(paramType)) {
 				if ((element is ICommandLineOption) && ((ICommandLineOption)element).IsHiddenOption) {
@@ -236,7 +236,7 @@ namespace Cyletec.Foundation.IO {
 			builder.AppendFormat("{0}{1}", UsageLabel, appName);
 			int currentLength = Encoding.Default.GetByteCount(UsageLabel);
 			string indentText = string.Format("{0," + currentLength + "}", HelpSpacing);
-			int maxLength = HelpLineLength - indentText.Length;
+			int maxLength = HelpLineLength;
 			currentLength += Encoding.Default.GetByteCount(appName);
 			// Order matters. Global options come first, then the job-list option, then the
 			// command's own options and values. The job-list option is not a CommandLineElement,
@@ -279,7 +279,7 @@ namespace Cyletec.Foundation.IO {
 			builder.AppendFormat("{0}{1}", UsageLabel, appName);
 			int currentLength = Encoding.Default.GetByteCount(UsageLabel);
 			string indentText = string.Format("{0," + currentLength + "}", HelpSpacing);
-			int maxLength = HelpLineLength - indentText.Length;
+			int maxLength = HelpLineLength;
 			currentLength += Encoding.Default.GetByteCount(appName);
 			// The subcommand usage is always these two fixed labels. They are wrapped with the
 			// same rules as option usage.
@@ -418,10 +418,9 @@ namespace Cyletec.Foundation.IO {
 		/// <param name="paramType">オプション解析に使うデータのタイプ情報。</param>
 		/// <param name="builder">文字列格納オブジェクト。</param>
 		private void BuildArgDescriptions(Type globalParamType, Type paramType, StringBuilder builder) {
-			if (CommandLineUtility.EnumerateOptionsAndValues(paramType).Any()) {
-				builder.AppendFormat("{0}:", Resources.CommandLineHelpLabels.UsableArguments);
-				builder.AppendLine();
-			}
+			// The job-list row below is always written, so the header is too.
+			builder.AppendFormat("{0}:", Resources.CommandLineHelpLabels.UsableArguments);
+			builder.AppendLine();
 			// グローバルオプションのヘルプを表示
 			var options = CommandLineUtility.EnumerateOptions(globalParamType).Where(op => !op.IsHiddenOption).ToArray();
 			foreach (CommandLineOption option in options) {

@@ -208,9 +208,9 @@ namespace Cyletec.Foundation.IO
             }
             catch (Exception ex)
             {
-                // Only the inner message is kept, and the original exception is not attached as
-                // InnerException.
-                throw new InvalidCommandLineArgsException(this.Name, string.Format(CommandLineErrorMessages.ConvertFailed, ex.Message));
+                // Only the converter's own message is kept, unwrapped from the reflection
+                // exception, and the original exception is not attached as InnerException.
+                throw new InvalidCommandLineArgsException(this.Name, string.Format(CommandLineErrorMessages.ConvertFailed, (ex.InnerException ?? ex).Message));
             }
         }
 

@@ -175,7 +175,7 @@ namespace Cyletec.Foundation.IO {
 			}
 			catch (Exception ex)
 			{
-				throw new InvalidCommandLineArgsException(this.Name, string.Format(Resources.CommandLineErrorMessages.ConvertFailed, ex.Message));
+				throw new InvalidCommandLineArgsException(this.Name, string.Format(Resources.CommandLineErrorMessages.ConvertFailed, (ex.InnerException ?? ex).Message));
 			}
 			return list;
 		}

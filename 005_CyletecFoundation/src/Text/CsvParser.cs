@@ -42,11 +42,15 @@ namespace Cyletec.Foundation.Text
             while (true)
             {
                 var textLine = sourceReader.ReadLine();
-                // An empty line ends the input just like end of stream. Records after a blank line
-                // are never read.
-                if (textLine == null || textLine.Length <= 0)
+                if (textLine == null)
                 {
                     break;
+                }
+                // An empty line between records holds no record and is skipped; inside a quoted
+                // field it is part of the field.
+                if (textLine.Length <= 0 && !textSplitterContext.IsInToken)
+                {
+                    continue;
                 }
                 foreach (var textField in textSplitter.ParseNextLine(textSplitterContext, textLine))
                 {
@@ -62,8 +66,8 @@ namespace Cyletec.Foundation.Text
                     textFieldList.Clear();
                 }
             }
-            // Reached at end of stream or at a blank line while a quoted field was still open. The
-            // position is reported 1-based, so the context values are taken as 0-based.
+            // Reached at end of stream while a quoted field was still open. The position is
+            // reported 1-based, so the context values are taken as 0-based.
             if (textSplitterContext.IsInToken)
             {
                 throw new InvalidDataException(string.Format(
