@@ -10,7 +10,7 @@ namespace GitExternalRepository.Commands
         private class CommandInformation
         {
             public Type Type { get; set; }
-            public CommandDefinitionAttribute Attirubte { get; set; }
+            public CommandDefinitionAttribute Attribute { get; set; }
         }
 
         private Dictionary<Type, CommandInformation> Commands { get; set; }
@@ -37,7 +37,7 @@ namespace GitExternalRepository.Commands
                 {
                     throw new CommandDefinitionAttributeNotDefinedException(string.Format("CommandBase を継承する {0} クラスは、属性 CommandDefinitionAttribute を定義しません。", type.Name));
                 }
-                var info = new CommandInformation { Type = type, Attirubte = attr };
+                var info = new CommandInformation { Type = type, Attribute = attr };
                 dictionary.Add(attr.ParameterType, info);
             }
 
