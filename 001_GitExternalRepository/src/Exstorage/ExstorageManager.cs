@@ -97,7 +97,7 @@ namespace GitExternalRepository.Exstorage
         {
           if (childEntry == null)
           {
-            string result = GitCommandUtils.GetGitOutput(child.GetRepositoryRoot(), "exstorage install-filter");
+            GitCommandUtils.GetGitOutput(child.GetRepositoryRoot(), "exstorage install-filter");
           }
           return true;
         }
@@ -120,8 +120,7 @@ namespace GitExternalRepository.Exstorage
       }
       try
       {
-        string result = GitCommandUtils.GetGitOutput(repo.GetRepositoryRoot(), "exstorage install-hooks");
-        return result;
+        return GitCommandUtils.GetGitOutput(repo.GetRepositoryRoot(), "exstorage install-hooks");
       }
       catch (RepositoryOperationFailedException e)
       {
@@ -137,8 +136,7 @@ namespace GitExternalRepository.Exstorage
       }
       try
       {
-        string result = GitCommandUtils.GetGitOutput(repo.GetRepositoryRoot(), "exstorage expand");
-        return result;
+        return GitCommandUtils.GetGitOutput(repo.GetRepositoryRoot(), "exstorage expand");
       }
       catch (RepositoryOperationFailedException e)
       {
@@ -151,8 +149,6 @@ namespace GitExternalRepository.Exstorage
     /// </summary>
     public bool CopyExstorageSettingsFromParent(string relatedPathFromRoot, RepositoryBase child, RepositoryBase parent)
     {
-      // Fixed to true, so each write below sets the result.
-      bool dirty = true;
       if (parent.GetRepositoryType() != RepositoryType.Git)
       {
         return false;
@@ -180,7 +176,7 @@ namespace GitExternalRepository.Exstorage
           if (settingsChildEntry == null || !settingsEntry.Equals(settingsChildEntry))
           {
             settingsChildConfig.Add(settingsEntry);
-            ret |= dirty;
+            ret = true;
           }
         }
         
@@ -198,7 +194,7 @@ namespace GitExternalRepository.Exstorage
           if (settingsCdnChildEntry == null || !settingsCdnEntry.Equals(settingsCdnChildEntry))
           {
             settingsCdnChildConfig.Add(settingsCdnEntry);
-            ret |= dirty;
+            ret = true;
           }
         }
         return ret;
