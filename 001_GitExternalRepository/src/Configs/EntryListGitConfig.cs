@@ -122,7 +122,7 @@ namespace GitExternalRepository.Configs
 				{
 					return Enum.Parse(type, text, true);
 				}
-				return type == typeof(bool) ? bool.Parse(text) : (object)text;
+				return type == typeof(bool) ? bool.Parse(text) : text;
 			}
 			catch (Exception e) when (e is ArgumentException || e is FormatException)
 			{

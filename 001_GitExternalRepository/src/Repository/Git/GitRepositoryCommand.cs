@@ -241,7 +241,7 @@ namespace GitExternalRepository.Repository.Git
 			{
 				// Non-empty output means the directory resolves as a git dir, and a git failure
 				// means false.
-				return GitCommandUtils.GetGitOutput(this.workingDirectory, string.Format("rev-parse --resolve-git-dir .")).Length > 0;
+				return GitCommandUtils.GetGitOutput(this.workingDirectory, "rev-parse --resolve-git-dir .").Length > 0;
 			}
 			catch (GitRepositoryCommandFailedException)
 			{
