@@ -22,7 +22,7 @@ namespace GitExternalRepository
 
             public object GetValidCommandParameters()
             {
-                return (object)AddCommandParameters ?? (object)InitCommandParameters ?? UpdateCommandParameters;
+                return AddCommandParameters ?? (object)InitCommandParameters ?? UpdateCommandParameters;
             }
         }
 
