@@ -97,8 +97,7 @@ namespace GitExternalRepositoryManager
             var command = parameters.GetValidCommandParameters();
             if (command is InitCommand.Parameters)
             {
-                var _ = new InitCommand();
-                _.Execute(command as InitCommand.Parameters);
+                new InitCommand().Execute(command as InitCommand.Parameters);
             }
             else
             {
