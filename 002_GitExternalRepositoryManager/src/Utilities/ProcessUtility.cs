@@ -30,7 +30,7 @@ namespace GitExternalRepositoryManager.Utilities
                     // Both streams are read while the process runs, so neither pipe can fill up
                     // and block the child while this process waits for it to exit.
                     var error = p.StandardError.ReadToEndAsync();
-                    var stream = p.StandardOutput.ReadToEnd();
+                    var output = p.StandardOutput.ReadToEnd();
                     p.WaitForExit();
                     if (p.ExitCode != 0)
                     {
@@ -40,7 +40,7 @@ namespace GitExternalRepositoryManager.Utilities
                             Data = { { "Detail", String.Format("ExitCode = {0}. ErrorMessages = {1}", p.ExitCode, errorMessages) } }
                         };
                     }
-                    return stream;
+                    return output;
                 }
                 catch (Win32Exception innerException)
                 {
