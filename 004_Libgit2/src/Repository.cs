@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace Libgit2
 {
@@ -8,14 +7,13 @@ namespace Libgit2
         private string m_WorkingDirectory;
         private unsafe RepositoryHolder* m_pRepository;
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             // Release happens only on explicit Dispose; a call with disposing false frees nothing
             // here.
             if (disposing)
             {
                 ReleaseRepository();
-                return;
             }
         }
 
@@ -23,7 +21,6 @@ namespace Libgit2
         {
             this.Dispose(true);
             GC.SuppressFinalize(this);
-            return;
         }
     }
 }
