@@ -302,8 +302,8 @@ namespace Cyletec.Foundation.IO
                             {
                                 try
                                 {
-                                    result = parentContext.SubCommand.CreateParamInstance2(output);
-                                    parentContext.SubCommand.SetValueToProperty2(parentOutput, result);
+                                    result = parentContext.SubCommand.CreateParamInstanceWithJobList(output);
+                                    parentContext.SubCommand.SetValueToPropertyWithJobList(parentOutput, result);
                                 }
                                 catch (InvalidCommandLineArgsException ex)
                                 {
@@ -348,7 +348,7 @@ namespace Cyletec.Foundation.IO
                         // ヘルプやバージョンの文字列を出力する
                         // 他にもエラーが無いか調べているので ApplyToOutputObject() の後で実施する必要がある
                         // 先にWriterを行う
-                        WriteMessage2(rootContext, typeof (TGlobalParam),  typeof(TParam));
+                        WriteMessageWithJobList(rootContext, typeof (TGlobalParam),  typeof(TParam));
 
                         if (rootContext.IsErrored)
                         {
@@ -1075,7 +1075,7 @@ namespace Cyletec.Foundation.IO
                 errorWriter(string.Format(CommandLineErrorMessages.HelpUsage + Environment.NewLine, new CommandLineHelpOption().GetLongNameWithPrefix()));
             }
         }
-        private void WriteMessage2(Context result, Type globalParamType, Type paramType)
+        private void WriteMessageWithJobList(Context result, Type globalParamType, Type paramType)
         {
             var helpWriter = this.settings.HelpWriter;
             var errorWriter = this.settings.ErrorWriter;

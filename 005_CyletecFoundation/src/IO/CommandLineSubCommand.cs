@@ -99,12 +99,12 @@ namespace Cyletec.Foundation.IO {
 			return this.paramObject;
 		}
 
-        public object CreateParamInstance2(object parentParam)
+        public object CreateParamInstanceWithJobList(object parentParam)
         {
             Ensure.Argument.NotNull(parentParam);
             Ensure.Argument.Null(this.paramObject);
             // Unlike CreateParamInstance, this does not store the result. So IsSpecified stays
-            // false, and the caller must pass the object to SetValueToProperty2.
+            // false, and the caller must pass the object to SetValueToPropertyWithJobList.
             object subparam = this.PropertyInfo.GetValue(parentParam);
             try
             {
@@ -126,7 +126,7 @@ namespace Cyletec.Foundation.IO {
 			this.PropertyInfo.SetValue(target, this.paramObject);
 		}
 
-        public void  SetValueToProperty2(object target, object subcommandObject) {
+        public void  SetValueToPropertyWithJobList(object target, object subcommandObject) {
             Ensure.Argument.NotNull(target);
             this.PropertyInfo.SetValue(target, subcommandObject);
         }
