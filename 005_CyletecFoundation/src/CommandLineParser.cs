@@ -314,7 +314,7 @@ namespace Cyletec.Foundation
         private void BuildLines(StringBuilder builder, string text, string indentText, bool doIndent1stLine)
         {
             // 日本語文字列対策
-            if (Encoding.Default.CodePage == 932)
+            if (Encoding.Default.CodePage == ShiftJISHelper.ShiftJISCodePage)
             {
                 this.BuildLinesForShiftJIS(builder, text, indentText, doIndent1stLine);
                 return;
@@ -864,7 +864,7 @@ namespace Cyletec.Foundation
             // option "a" with value "bc", not a group of flags.
             if (context.CurrentArg.Length > ShortNameLengthWithOptionPrefix)
             {
-                context.CurrentElementValue = this.TrimDoubleQuotes(context.CurrentArg.Substring(2));
+                context.CurrentElementValue = this.TrimDoubleQuotes(context.CurrentArg.Substring(ShortNameLengthWithOptionPrefix));
                 context.CurrentElementRequiresValue = true;
 
                 this.AddOptionValue(context);

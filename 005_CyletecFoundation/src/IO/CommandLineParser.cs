@@ -718,8 +718,8 @@ namespace Cyletec.Foundation.IO
 
             var splitterSettings = new TextSplitterSettings()
             {
-                Separator = ' ',
-                EscapeChar = '\\',
+                Separator = ArgSeparator,
+                EscapeChar = ArgFileEscapeChar,
                 RemoveStandaloneEscapeChar = false,
                 RemoveEmptyEntries = true
             };

@@ -491,7 +491,7 @@ namespace Cyletec.Foundation.IO {
 		private void BuildLines(StringBuilder builder, string text, string indentText, bool doIndent1stLine) {
 			// Code page 932 is Shift-JIS. There a full-width character takes two console columns,
 			// so wrapping must count bytes. Everywhere else one char is counted as one column.
-			if (Encoding.Default.CodePage == 932) {
+			if (Encoding.Default.CodePage == ShiftJISHelper.ShiftJISCodePage) {
 				this.BuildLinesForShiftJIS(builder, text, indentText, doIndent1stLine);
 			} else {
 				this.BuildLinesForUnicode(builder, text, indentText, doIndent1stLine);
