@@ -39,7 +39,7 @@ namespace Cyletec.Foundation.IO
         public CommandLineElement(PropertyInfo propertyInfo)
         {
             this.PropertyInfo = propertyInfo;
-            // Throws a null reference at line 48 if the property has no
+            // Throws a null reference below if the property has no
             // CommandLineElementAttribute, so callers must pass only annotated properties.
             this.Attribute = propertyInfo.GetCustomAttribute<CommandLineElementAttribute>();
 
@@ -146,7 +146,7 @@ namespace Cyletec.Foundation.IO
                 if (descProperty == null)
                 {
                     // An explicitly named property that is missing is a setup error, while a
-                    // missing implicit one at line 151 quietly yields an empty description.
+                    // missing implicit one below quietly yields an empty description.
                     throw new InvalidOperationException(
                         string.Format("DescriptionPropertyName '{0}' is not found.", this.Attribute.DescriptionPropertyName));
                 }
