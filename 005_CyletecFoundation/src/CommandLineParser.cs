@@ -678,8 +678,7 @@ namespace Cyletec.Foundation
                 }
 
                 // Reached for non-option tokens, and for every token once "--" has been seen.
-                var next2 = this.ParsePositionalArgs(context);
-                index += next2;
+                index += this.ParsePositionalArgs(context);
             }
         }
 
@@ -1205,8 +1204,7 @@ namespace Cyletec.Foundation
             /// <returns>値の出力ラベル。</returns>
             public string GetValueName()
             {
-                var valueName = this.Attribute.ValueName ?? DefaultValueName;
-                return valueName;
+                return this.Attribute.ValueName ?? DefaultValueName;
             }
 
             /// <summary>

@@ -112,9 +112,7 @@ namespace Cyletec.Foundation.IO
         {
             // Null falls back to "arg", but an empty string is kept as is, unlike the override in
             // CommandLineValue, which also rejects whitespace.
-            var name = this.Attribute.ValueName ?? DefaultValueName;
-
-            return name;
+            return this.Attribute.ValueName ?? DefaultValueName;
         }
 
         /// <summary>

@@ -203,8 +203,7 @@ namespace Cyletec.Foundation.IO
         {
             try
             {
-                object convertedValue = this.converter.Invoke(target, new object[] { value, this.Name });
-                return convertedValue;
+                return this.converter.Invoke(target, new object[] { value, this.Name });
             }
             catch (Exception ex)
             {

@@ -21,7 +21,7 @@ namespace Cyletec.Foundation.Text
         internal void NewLine()
         {
             // Null until the first line, so the first line is numbered 0.
-            LineNumber = LineNumber == null ? (int?)0 : LineNumber + 1;
+            LineNumber = LineNumber == null ? 0 : LineNumber + 1;
             CharNumber = 0;
         }
 
